@@ -9,7 +9,7 @@ namespace OrbitHud.Services;
 internal sealed class HudSettings
 {
     private readonly ApplicationDataContainer container;
-    private readonly Dictionary<string, string> discordRead;
+    private readonly OrderedDictionary<string, string> discordRead;
 
     public string Language { get; set; }
     public string Theme { get; set; }
