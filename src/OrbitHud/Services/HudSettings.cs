@@ -39,6 +39,7 @@ internal sealed class HudSettings
         // An unrecognised stored preset normalizes to "off", while a missing or non-string value
         // falls back to "full".
         PerformancePreset = container.Values["performancePreset.v2"] is string savedPreset ? NormalizePerformancePreset(savedPreset) : "full";
+        Bridge.PerformancePreset = PerformancePreset;
         QuickSetupSeen = container.Values["quickSetupSeen.v1"] as bool? ?? false;
         OfflineFriendsExpanded = container.Values["offlineFriendsExpanded.v1"] as bool? ?? false;
         DiscordInboxSeeded = container.Values["discordInboxSeeded.v1"] as bool? ?? false;
@@ -85,6 +86,7 @@ internal sealed class HudSettings
 
     public void Save()
     {
+        Bridge.PerformancePreset = NormalizePerformancePreset(PerformancePreset);
         try
         {
             container.Values["language"] = Language;
