@@ -69,7 +69,7 @@ public sealed class ApplicationDataContainerSettings
     /// <summary>
     /// Numbers come back as double, objects as composite values.
     /// </summary>
-    internal static object Read(JsonElement element)
+    private static object Read(JsonElement element)
     {
         if (element.ValueKind == JsonValueKind.Object)
         {
