@@ -70,6 +70,8 @@ internal sealed class HudSettings
         // Returns false when nothing changed, so callers can skip saving.
         if (discordRead.GetValueOrDefault(userId) == messageId) return false;
         discordRead[userId] = messageId;
+        // Evicts from the front: the dictionary keeps insertion order, so a user just added is never
+        // the one removed.
         while (discordRead.Count > 50) discordRead.Remove(discordRead.First().Key);
         return true;
     }
