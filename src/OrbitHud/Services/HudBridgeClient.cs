@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.IO;
 using System.Text;
 using System.Text.Json;
@@ -174,7 +173,7 @@ sealed class HudBridgeClient(string folder)
                         return document;
                     }
                 }
-                catch (System.IO.IOException) { }
+                catch (IOException) { }
                 catch (JsonException) { }
                 await changed.WaitAsync(100);
             }

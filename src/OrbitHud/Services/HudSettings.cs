@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using Windows.Storage;
 using OrbitHud.Core;
-using OrbitHud.Services;
 
 namespace OrbitHud.Services;
 
