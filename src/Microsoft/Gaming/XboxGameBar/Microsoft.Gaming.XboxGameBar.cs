@@ -8,15 +8,15 @@ namespace Microsoft.Gaming.XboxGameBar
 [WinRTExposedType(typeof(global::ABI.Microsoft.Gaming.XboxGameBar.ForegroundWorkHandlerWinRTTypeDetails))]
 public delegate IAsyncOperation<bool> ForegroundWorkHandler();
 
+/// <summary>
+/// WinRT projection of the Game Bar target app; the Guid attributes must match the platform's
+/// interface ids or the casts fail at runtime.
+/// </summary>
 [WindowsRuntimeType("Microsoft.Gaming.XboxGameBar")]
 [System.Runtime.InteropServices.Guid("39F7D8EB-48CE-4CBD-B32E-359AC42E839E")]
 [WindowsRuntimeHelperType(typeof(global::ABI.Microsoft.Gaming.XboxGameBar.IXboxGameBarAppTarget))]
 internal interface IXboxGameBarAppTarget
 {
-    /// <summary>
-    /// WinRT projection of the Game Bar target app; the Guid attributes must match the platform's
-    /// interface ids or the casts fail at runtime.
-    /// </summary>
     string AumId { get; }
     string DisplayName { get; }
     ulong Hwnd { get; }
